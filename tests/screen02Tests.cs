@@ -49,6 +49,12 @@ namespace GaldeRo
 			return (T)typeof(screen02).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen);
 		}
 
+		//文字のない下端中央の色
+		static int Background(Bitmap drawn)
+		{
+			return drawn.GetPixel(drawn.Width / 2, drawn.Height - 2).ToArgb();
+		}
+
 		static bool HasColour(Bitmap drawn, Color colour)
 		{
 			for (int y = 0; y < drawn.Height; y++)
@@ -65,7 +71,7 @@ namespace GaldeRo
 			using (screen02 screen = new screen02())
 			{
 				Bitmap drawn = Run(null, screen, form);
-				Assert.Equal(Color.Black.ToArgb(), drawn.GetPixel(drawn.Width / 2, drawn.Height / 2).ToArgb());
+				Assert.Equal(Color.Black.ToArgb(), Background(drawn));
 				Assert.True(HasColour(drawn, Color.Red));
 				Assert.InRange(form.Opacity, 0.4899, 0.5101);
 			}
@@ -80,7 +86,7 @@ namespace GaldeRo
 				Bitmap drawn = Run(Settings("10", null, "10", "False\nTrue\n1\n今：\n2\n"
 					+ "一つ目\n2027\n1\n2\n3\n4\n1\n一つ目まで：\n"
 					+ "二つ目\n2030\n12\n31\n23\n59\n2\n二つ目\nまで：\n"), screen, form);
-				Assert.Equal(Color.FromArgb(0, 0, 128).ToArgb(), drawn.GetPixel(drawn.Width / 2, drawn.Height - 2).ToArgb());
+				Assert.Equal(Color.FromArgb(0, 0, 128).ToArgb(), Background(drawn));
 				Assert.True(HasColour(drawn, Color.FromArgb(255, 255, 0)));
 				Assert.Equal(2, Field<int>(screen, "_EndDtCnt"));
 				DateTime[] endDt = Field<DateTime[]>(screen, "_EndDt");
@@ -118,13 +124,13 @@ namespace GaldeRo
 				Bitmap drawn = Run(Settings("10", null, "毎秒", NoCountdown), screen, new ScreenMain());
 				Assert.Equal(-1, Field<int>(screen, "_SleepCnt"));
 				Assert.Equal(20, Field<Font>(screen, "_Font").Size);
-				Assert.Equal(Color.FromArgb(0, 0, 128).ToArgb(), drawn.GetPixel(drawn.Width / 2, drawn.Height - 2).ToArgb());
+				Assert.Equal(Color.FromArgb(0, 0, 128).ToArgb(), Background(drawn));
 			}
 			using (screen02 screen = new screen02())
 			{
 				Bitmap drawn = Run(Settings("X", null, "10", NoCountdown), screen, new ScreenMain());
 				Assert.Equal(32, Field<Font>(screen, "_Font").Size);
-				Assert.Equal(Color.Black.ToArgb(), drawn.GetPixel(drawn.Width / 2, drawn.Height - 2).ToArgb());
+				Assert.Equal(Color.Black.ToArgb(), Background(drawn));
 			}
 		}
 	}
