@@ -80,137 +80,138 @@ namespace GaldeRo
 				int nCnt = 0;
 				int TempCnt = 0;
 				int TempCnt2 = 0;
-				StreamReader sr = new StreamReader(_MainCd);
-				string recstr;
-				while (sr.Peek() >= 0)
+				using (StreamReader sr = new StreamReader(_MainCd))
 				{
-					recstr = sr.ReadLine();
-					if (Mode == -1)
+					string recstr;
+					while (sr.Peek() >= 0)
 					{
-						try
+						recstr = sr.ReadLine();
+						if (Mode == -1)
 						{
-							nCnt = 0;
-							TempCnt = 0;
-							TempCnt2 = 0;
-							Mode = int.Parse(recstr);
-						}
-						catch (Exception) { }
-						continue;
-					}
-
-					switch (Mode)
-					{
-						case 2:
-							if (nCnt == 0) FontCd = recstr;
-							if (nCnt == 1) FontSize = int.Parse(recstr);
-							if (nCnt == 2) _StartX = int.Parse(recstr);
-							if (nCnt == 3) _StartY = int.Parse(recstr);
-							if (nCnt == 4) _Opacity = int.Parse(recstr);
-							if (nCnt == 5)
-							{
-								if (recstr == "True") _BackIroFlag = 1; else _BackIroFlag = 0;
-							}
-							if (nCnt == 6)
-							{
-								if (recstr == "True") _BackIroFlag = 0; else _BackIroFlag = 1;
-							}
-							if (nCnt == 7) BackGa = recstr;
-							if (nCnt == 8) _BR = int.Parse(recstr);
-							if (nCnt == 9) _BG = int.Parse(recstr);
-							if (nCnt == 10) _BB = int.Parse(recstr);
-							if (nCnt == 11) _MR = int.Parse(recstr);
-							if (nCnt == 12) _MG = int.Parse(recstr);
-							if (nCnt == 13) _MB = int.Parse(recstr);
-							// This try covers every index, so a bad rate line resets _SleepCnt to
-							// -1 (wait for the next second), while a bad line at any other index
-							// aborts the whole read.
 							try
 							{
-								if (nCnt == 14) _SleepCnt = int.Parse(recstr);
+								nCnt = 0;
+								TempCnt = 0;
+								TempCnt2 = 0;
+								Mode = int.Parse(recstr);
 							}
-							catch
-							{
-								_SleepCnt = -1;
-							}
-							if (nCnt == 15)
-							{
-								if (recstr == "True") _FpsFlag = 1; else _FpsFlag = 0;
-							}
-							if (nCnt == 16)
-							{
-								if (recstr == "True") _NowTimeFlag = 1; else _NowTimeFlag = 0;
-							}
-							// Index 17 gives how many lines the now-time label has; index 18
-							// collects them joined by CRLF, then jumps to 100 so the next line
-							// (101) is the countdown count.
-							if (nCnt == 17)
-							{
-								TempCnt = int.Parse(recstr);
-								_NowTimeMozi = "";
-								nCnt++;
-							}
-							else
-							{
-								if (nCnt == 18)
+							catch (Exception) { }
+							continue;
+						}
+
+						switch (Mode)
+						{
+							case 2:
+								if (nCnt == 0) FontCd = recstr;
+								if (nCnt == 1) FontSize = int.Parse(recstr);
+								if (nCnt == 2) _StartX = int.Parse(recstr);
+								if (nCnt == 3) _StartY = int.Parse(recstr);
+								if (nCnt == 4) _Opacity = int.Parse(recstr);
+								if (nCnt == 5)
 								{
-									_NowTimeMozi += recstr;
-									TempCnt--;
-									if (TempCnt != 0) _NowTimeMozi += "\r\n";
-									else nCnt = 100;
+									if (recstr == "True") _BackIroFlag = 1; else _BackIroFlag = 0;
 								}
-								if (nCnt == 101)
+								if (nCnt == 6)
+								{
+									if (recstr == "True") _BackIroFlag = 0; else _BackIroFlag = 1;
+								}
+								if (nCnt == 7) BackGa = recstr;
+								if (nCnt == 8) _BR = int.Parse(recstr);
+								if (nCnt == 9) _BG = int.Parse(recstr);
+								if (nCnt == 10) _BB = int.Parse(recstr);
+								if (nCnt == 11) _MR = int.Parse(recstr);
+								if (nCnt == 12) _MG = int.Parse(recstr);
+								if (nCnt == 13) _MB = int.Parse(recstr);
+								// This try covers every index, so a bad rate line resets _SleepCnt to
+								// -1 (wait for the next second), while a bad line at any other index
+								// aborts the whole read.
+								try
+								{
+									if (nCnt == 14) _SleepCnt = int.Parse(recstr);
+								}
+								catch
+								{
+									_SleepCnt = -1;
+								}
+								if (nCnt == 15)
+								{
+									if (recstr == "True") _FpsFlag = 1; else _FpsFlag = 0;
+								}
+								if (nCnt == 16)
+								{
+									if (recstr == "True") _NowTimeFlag = 1; else _NowTimeFlag = 0;
+								}
+								// Index 17 gives how many lines the now-time label has; index 18
+								// collects them joined by CRLF, then jumps to 100 so the next line
+								// (101) is the countdown count.
+								if (nCnt == 17)
 								{
 									TempCnt = int.Parse(recstr);
-									_TTitle.Clear();
-									_TYear.Clear();
-									_TMonth.Clear();
-									_TDay.Clear();
-									_THour.Clear();
-									_TMin.Clear();
-									_TMozi.Clear();
-									TempCnt2 = 0;
+									_NowTimeMozi = "";
 									nCnt++;
 								}
 								else
 								{
-									// Each countdown takes seven fields: title, year, month, day,
-									// hour, minute, then a line count followed by that many label
-									// lines read directly here.
-									if (nCnt == 102)
+									if (nCnt == 18)
 									{
-										if (TempCnt2 == 0) _TTitle.Add(recstr);
-										if (TempCnt2 == 1) _TYear.Add(recstr);
-										if (TempCnt2 == 2) _TMonth.Add(recstr);
-										if (TempCnt2 == 3) _TDay.Add(recstr);
-										if (TempCnt2 == 4) _THour.Add(recstr);
-										if (TempCnt2 == 5) _TMin.Add(recstr);
-										if (TempCnt2 == 6)
-										{
-											int Cnt = int.Parse(recstr);
-											string Mozi = "";
-											for (int i = 0; i < Cnt; i++)
-											{
-												recstr = sr.ReadLine();
-												Mozi += recstr;
-												if (i < Cnt - 1) Mozi += "\r\n";
-											}
-											_TMozi.Add(Mozi);
-											TempCnt--;
-											TempCnt2 = 0;
-											if (TempCnt == 0) nCnt++;
-											continue;
-										}
-										TempCnt2++;
+										_NowTimeMozi += recstr;
+										TempCnt--;
+										if (TempCnt != 0) _NowTimeMozi += "\r\n";
+										else nCnt = 100;
 									}
-									// With a count of zero no countdown records follow, so this
-									// moves past 102 and later lines in the mode are ignored.
-									if (TempCnt == 0 && TempCnt2 == 0) nCnt++;
+									if (nCnt == 101)
+									{
+										TempCnt = int.Parse(recstr);
+										_TTitle.Clear();
+										_TYear.Clear();
+										_TMonth.Clear();
+										_TDay.Clear();
+										_THour.Clear();
+										_TMin.Clear();
+										_TMozi.Clear();
+										TempCnt2 = 0;
+										nCnt++;
+									}
+									else
+									{
+										// Each countdown takes seven fields: title, year, month, day,
+										// hour, minute, then a line count followed by that many label
+										// lines read directly here.
+										if (nCnt == 102)
+										{
+											if (TempCnt2 == 0) _TTitle.Add(recstr);
+											if (TempCnt2 == 1) _TYear.Add(recstr);
+											if (TempCnt2 == 2) _TMonth.Add(recstr);
+											if (TempCnt2 == 3) _TDay.Add(recstr);
+											if (TempCnt2 == 4) _THour.Add(recstr);
+											if (TempCnt2 == 5) _TMin.Add(recstr);
+											if (TempCnt2 == 6)
+											{
+												int Cnt = int.Parse(recstr);
+												string Mozi = "";
+												for (int i = 0; i < Cnt; i++)
+												{
+													recstr = sr.ReadLine();
+													Mozi += recstr;
+													if (i < Cnt - 1) Mozi += "\r\n";
+												}
+												_TMozi.Add(Mozi);
+												TempCnt--;
+												TempCnt2 = 0;
+												if (TempCnt == 0) nCnt++;
+												continue;
+											}
+											TempCnt2++;
+										}
+										// With a count of zero no countdown records follow, so this
+										// moves past 102 and later lines in the mode are ignored.
+										if (TempCnt == 0 && TempCnt2 == 0) nCnt++;
+									}
 								}
-							}
-							break;
+								break;
+						}
 					}
 				}
-				sr.Close();
 
 				// The font and background image are built only after the whole file is read; any
 				// parse failure earlier skips this and keeps the defaults.
@@ -219,7 +220,12 @@ namespace GaldeRo
 				if (_BackIroFlag == 0)
 				{
 					if (_BackBitMap != null) _BackBitMap.Dispose();
-					_BackBitMap = new Bitmap(BackGa);
+					//背景画像が読めなければ白い背景のまま、カウントダウンは読む
+					try
+					{
+						_BackBitMap = new Bitmap(BackGa);
+					}
+					catch (Exception) { _BackBitMap = null; }
 				}
 				// _EndDt holds 256 entries; a 257th countdown throws and the outer catch stops
 				// filling, keeping those already added.
@@ -292,7 +298,8 @@ namespace GaldeRo
 				Zikan +=  (string)_TMozi[i]
 					+ ts.Days.ToString() + "日と" +  ts.Hours.ToString() + "時間" + ts.Minutes.ToString() + "分" + ts.Seconds.ToString() + "秒\n";
 			}
-			g.DrawString(Zikan, _Font, new SolidBrush(Color.FromArgb(_MR, _MG, _MB)), _StartX, _StartY);
+			SolidBrush MoziBrush = new SolidBrush(Color.FromArgb(_MR, _MG, _MB));
+			g.DrawString(Zikan, _Font, MoziBrush, _StartX, _StartY);
 
 			if(_FpsFlag == 1)
 			{
@@ -306,10 +313,11 @@ namespace GaldeRo
 				}
 				_RoopFpsCnt++;
 				Size measuredSize = TextRenderer.MeasureText(_RoopFps.ToString(), _Font);
-				g.DrawString(_RoopFps.ToString(), _Font, new SolidBrush(Color.FromArgb(_MR, _MG, _MB)), pb.Size.Width - measuredSize.Width, pb.Size.Height - measuredSize.Height);
+				g.DrawString(_RoopFps.ToString(), _Font, MoziBrush, pb.Size.Width - measuredSize.Width, pb.Size.Height - measuredSize.Height);
 			}
 
 			g.Dispose();
+			MoziBrush.Dispose();
 			pb.Refresh();
 		}
 
@@ -317,6 +325,7 @@ namespace GaldeRo
 		public void Dispose()
 		{
 			_Font.Dispose();
+			if (_BackBitMap != null) _BackBitMap.Dispose();
 		}
 	}
 }
