@@ -231,12 +231,7 @@ namespace GaldeRo
 				// filling, keeping those already added.
 				for (int i = 0; i < _TTitle.Count; i++)
 				{
-					int _EndDtYear = int.Parse((string)_TYear[i]);
-					int _EndDtMonth = int.Parse((string)_TMonth[i]);
-					int _EndDtDay = int.Parse((string)_TDay[i]);
-					int _EndDtHour = int.Parse((string)_THour[i]);
-					int _EndDtMin = int.Parse((string)_TMin[i]);
-					_EndDt[i] = new DateTime(_EndDtYear, _EndDtMonth, _EndDtDay, _EndDtHour, _EndDtMin, 0);
+					_EndDt[i] = new DateTime(int.Parse((string)_TYear[i]), int.Parse((string)_TMonth[i]), int.Parse((string)_TDay[i]), int.Parse((string)_THour[i]), int.Parse((string)_TMin[i]), 0);
 					_EndDtCnt++;
 				}
 			}
