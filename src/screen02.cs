@@ -290,7 +290,7 @@ namespace GaldeRo
 			{
 				// A past end date gives a negative span, so every part shows as negative.
 				TimeSpan ts = _EndDt[i] - dt;
-				Zikan +=  (string)_TMozi[i]
+				Zikan += _TMozi[i]
 					+ ts.Days.ToString() + "日と" +  ts.Hours.ToString() + "時間" + ts.Minutes.ToString() + "分" + ts.Seconds.ToString() + "秒\n";
 			}
 			SolidBrush MoziBrush = new SolidBrush(Color.FromArgb(_MR, _MG, _MB));
